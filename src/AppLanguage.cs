@@ -1,0 +1,16 @@
+namespace sytevik
+{
+    /// <summary>
+    /// Implicit values start at zero in declaration order; inserting members shifts later values.
+    /// </summary>
+    public enum AppLanguage
+    {
+        English,
+        German,
+        French,
+        Italian,
+        Dutch,
+        Portuguese,
+        Spanish
+    }
+}

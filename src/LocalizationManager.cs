@@ -215,6 +215,13 @@ namespace sytevik
                         ["msg.pdfFailed"] = "Failed to generate PDF.",
                         ["msg.printFailed"] = "Printing failed.",
 
+                        ["title.error"] = "Error",
+
+                        ["context.open"] = "Open",
+                        ["context.copy"] = "Copy",
+                        ["context.saveAs"] = "Save as...",
+                        ["context.goToChat"] = "Go to chat message",
+
                         ["msg.loading.checkFolder"] = "Checking folder...",
                         ["msg.loading.extractZip"] = "Extracting ZIP...",
                         ["msg.loading.loadChat"] = "Loading chat...",
@@ -320,6 +327,13 @@ namespace sytevik
                         ["msg.pdfSaved"] = "PDF gespeichert.",
                         ["msg.pdfFailed"] = "PDF-Erstellung fehlgeschlagen.",
                         ["msg.printFailed"] = "Drucken fehlgeschlagen.",
+
+                        ["title.error"] = "Fehler",
+
+                        ["context.open"] = "Öffnen",
+                        ["context.copy"] = "Kopieren",
+                        ["context.saveAs"] = "Speichern unter...",
+                        ["context.goToChat"] = "Zur Chatnachricht",
 
                         ["msg.loading.checkFolder"] = "Ordner wird geprüft...",
                         ["msg.loading.extractZip"] = "ZIP wird entpackt...",
@@ -427,6 +441,13 @@ namespace sytevik
                         ["msg.pdfFailed"] = "La génération du PDF a échoué.",
                         ["msg.printFailed"] = "L'impression a échoué.",
 
+                        ["title.error"] = "Erreur",
+
+                        ["context.open"] = "Ouvrir",
+                        ["context.copy"] = "Copier",
+                        ["context.saveAs"] = "Enregistrer sous...",
+                        ["context.goToChat"] = "Aller au message",
+
                         ["msg.loading.checkFolder"] = "Vérification du dossier...",
                         ["msg.loading.extractZip"] = "Extraction du ZIP...",
                         ["msg.loading.loadChat"] = "Chargement du chat...",
@@ -533,6 +554,13 @@ namespace sytevik
                         ["msg.pdfFailed"] = "Generazione PDF non riuscita.",
                         ["msg.printFailed"] = "Stampa non riuscita.",
 
+                        ["title.error"] = "Errore",
+
+                        ["context.open"] = "Apri",
+                        ["context.copy"] = "Copia",
+                        ["context.saveAs"] = "Salva con nome...",
+                        ["context.goToChat"] = "Vai al messaggio",
+
                         ["msg.loading.checkFolder"] = "Controllo cartella...",
                         ["msg.loading.extractZip"] = "Estrazione ZIP...",
                         ["msg.loading.loadChat"] = "Caricamento chat...",
@@ -638,6 +666,13 @@ namespace sytevik
                         ["msg.pdfSaved"] = "PDF opgeslagen.",
                         ["msg.pdfFailed"] = "PDF genereren is mislukt.",
                         ["msg.printFailed"] = "Afdrukken mislukt.",
+
+                        ["title.error"] = "Fout",
+
+                        ["context.open"] = "Openen",
+                        ["context.copy"] = "Kopiëren",
+                        ["context.saveAs"] = "Opslaan als...",
+                        ["context.goToChat"] = "Ga naar chatbericht",
 
                         ["msg.loading.checkFolder"] = "Map controleren...",
                         ["msg.loading.extractZip"] = "ZIP uitpakken...",
@@ -748,6 +783,13 @@ namespace sytevik
                         ["msg.pdfFailed"] = "Falha ao gerar PDF.",
                         ["msg.printFailed"] = "Falha na impressão.",
 
+                        ["title.error"] = "Erro",
+
+                        ["context.open"] = "Abrir",
+                        ["context.copy"] = "Copiar",
+                        ["context.saveAs"] = "Guardar como...",
+                        ["context.goToChat"] = "Ir para a mensagem",
+
                         ["msg.loading.checkFolder"] = "A verificar pasta...",
                         ["msg.loading.extractZip"] = "A extrair ZIP...",
                         ["msg.loading.loadChat"] = "A carregar chat...",
@@ -853,6 +895,13 @@ namespace sytevik
                         ["msg.pdfSaved"] = "PDF guardado.",
                         ["msg.pdfFailed"] = "Error al generar PDF.",
                         ["msg.printFailed"] = "Error de impresión.",
+
+                        ["title.error"] = "Error",
+
+                        ["context.open"] = "Abrir",
+                        ["context.copy"] = "Copiar",
+                        ["context.saveAs"] = "Guardar como...",
+                        ["context.goToChat"] = "Ir al mensaje del chat",
 
                         ["msg.loading.checkFolder"] = "Comprobando carpeta...",
                         ["msg.loading.extractZip"] = "Extrayendo ZIP...",

@@ -184,6 +184,7 @@ private ViewMode _viewMode = ViewMode.Normal;
             await measureWebView.EnsureCoreWebView2Async(webViewEnvironment);
 
             webView.CoreWebView2.WebMessageReceived += CoreWebView2_WebMessageReceived;
+            webView.CoreWebView2.NavigationCompleted += (s, e) => ScrollToPendingMessageIfNeeded();
             webView.CoreWebView2.SetVirtualHostNameToFolderMapping(AppHost, _viewerRootFolder, CoreWebView2HostResourceAccessKind.Allow);
             measureWebView.CoreWebView2.SetVirtualHostNameToFolderMapping(AppHost, _viewerRootFolder, CoreWebView2HostResourceAccessKind.Allow);
             webView.ZoomFactor = 1.0;
@@ -1730,7 +1731,7 @@ if (saveDialog.ShowDialog(this) != DialogResult.OK)
 else
 {
     MessageBox.Show(
-        LocalizationManager.T(""),
+        LocalizationManager.T("msg.pdfSaved"),
         LocalizationManager.T("button.print"),
         MessageBoxButtons.OK,
         MessageBoxIcon.Information);

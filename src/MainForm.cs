@@ -2531,6 +2531,8 @@ _messageItems = BuildSplitAwareMessageItems(_filteredMessages, measuredHeights, 
 
             _currentFilter = MediaFilter.All;
             ApplyCurrentFilter();
+            UpdateStatusLabel();
+            UpdateSearchHitsLabel();
 
             for (int i = 0; i < _messageLayout.Pages.Count; i++)
             {

@@ -653,6 +653,10 @@ namespace sytevik
             // English names, then looser parsing. The exact formats always read the day first, so
             // "3/4/2020" is 3 April.
             CultureInfo nlCulture = new CultureInfo("nl-NL");
+            // Some runtimes (Mono) keep the dot in nl-NL abbreviations ("mrt."), which
+            // NormalizeOldDutchDate has dropped, so the culture gets the dotless names.
+            nlCulture.DateTimeFormat.AbbreviatedMonthNames =
+                nlCulture.DateTimeFormat.AbbreviatedMonthNames.Select(m => m.TrimEnd('.')).ToArray();
 
             if (DateTime.TryParseExact(combined, formats, nlCulture, DateTimeStyles.None, out result))
             {

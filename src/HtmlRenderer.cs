@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Net;
 using System.Text;
 
@@ -241,21 +240,11 @@ mark { background: #ffd43b; color: inherit; }
                 sb.Append("<div class=\"media-file\">&#128196; ").Append(Encode(media.FileName)).Append("</div>");
         }
 
+        // The parser sets MediaType from the file name: image, video, audio or document.
         private static string KindOf(ChatMedia media)
         {
             string type = (media.MediaType ?? "").ToLowerInvariant();
-            if (type == "image" || type == "video" || type == "audio")
-                return type;
-
-            string name = (media.FileName ?? "").ToLowerInvariant();
-            string ext = Path.GetExtension(name);
-            if (name.StartsWith("img-") || Array.IndexOf(new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }, ext) >= 0)
-                return "image";
-            if (name.StartsWith("aud-") || name.StartsWith("ptt-") || Array.IndexOf(new[] { ".mp3", ".wav", ".opus", ".m4a", ".aac", ".amr" }, ext) >= 0)
-                return "audio";
-            if (name.StartsWith("vid-") || Array.IndexOf(new[] { ".mp4", ".mov", ".avi", ".mkv", ".3gp" }, ext) >= 0)
-                return "video";
-            return "file";
+            return type == "image" || type == "video" || type == "audio" ? type : "file";
         }
 
         private static string FormatTime(DateTime? time)

@@ -41,20 +41,13 @@ namespace Microsoft.Web.WebView2.Core
         public void SetVirtualHostNameToFolderMapping(string hostName, string folderPath, CoreWebView2HostResourceAccessKind accessKind) =>
             _hosts[hostName] = Path.GetFullPath(folderPath).TrimEnd('/', '\\');
 
-        /// <summary>Loads a file:// URL or https://mapped-host/path (the query is ignored).</summary>
+        /// <summary>Loads https://mapped-host/path (the query is ignored).</summary>
         public void Navigate(string uri)
         {
             string? file = null;
-            if (Uri.TryCreate(uri, UriKind.Absolute, out Uri? parsed))
+            if (Uri.TryCreate(uri, UriKind.Absolute, out Uri? parsed) && _hosts.TryGetValue(parsed.Host, out string? folder))
             {
-                if (parsed.IsFile)
-                {
-                    file = parsed.LocalPath;
-                }
-                else if (_hosts.TryGetValue(parsed.Host, out string? folder))
-                {
-                    file = Path.Combine(folder, Uri.UnescapeDataString(parsed.AbsolutePath).TrimStart('/'));
-                }
+                file = Path.Combine(folder, Uri.UnescapeDataString(parsed.AbsolutePath).TrimStart('/'));
             }
 
             if (file == null || !File.Exists(file))

@@ -10,6 +10,8 @@ namespace sytevik.Tests
     /// The languages job. CurrentLanguage is process-wide, so every test here that changes it
     /// restores it, and they all stay in this one class so they never run in parallel.
     /// </summary>
+    // Shares a collection with the renderer tests: both depend on the static current language.
+    [Collection("Current language")]
     public class LocalizationManagerTests
     {
         private static void WithLanguage(AppLanguage language, Action action)

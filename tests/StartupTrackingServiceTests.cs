@@ -31,14 +31,14 @@ namespace sytevik.Tests
             return service.CheckAndRegisterStartupAsync(AppLanguage.Dutch, "Netherlands");
         }
 
-        private async Task<object?> QueryAsync(string sql, int userId)
+        private async Task<object?> QueryAsync(string sql, int id)
         {
             using (var connection = new MySqlConnection(_connectionString))
             {
                 await connection.OpenAsync();
                 using (var command = new MySqlCommand(sql, connection))
                 {
-                    command.Parameters.AddWithValue("@userid", userId);
+                    command.Parameters.AddWithValue("@id", id);
                     return await command.ExecuteScalarAsync();
                 }
             }
@@ -75,8 +75,8 @@ namespace sytevik.Tests
 
             Assert.Equal(first.UserId, second.UserId);
             Assert.NotEqual(first.SessionId, second.SessionId);
-            Assert.Equal(2, Convert.ToInt32(await QueryAsync("SELECT startups FROM chatexport_users WHERE userid = @userid", first.UserId)));
-            Assert.Equal(2, Convert.ToInt32(await QueryAsync("SELECT COUNT(*) FROM chatexport_sessions WHERE userid = @userid", first.UserId)));
+            Assert.Equal(2, Convert.ToInt32(await QueryAsync("SELECT startups FROM chatexport_users WHERE userid = @id", first.UserId)));
+            Assert.Equal(2, Convert.ToInt32(await QueryAsync("SELECT COUNT(*) FROM chatexport_sessions WHERE userid = @id", first.UserId)));
         }
 
         [Fact]
@@ -86,12 +86,12 @@ namespace sytevik.Tests
             if (PastExpiryDate)
                 return;
 
-            await QueryAsync("UPDATE chatexport_users SET status = 1 WHERE userid = @userid", first.UserId);
+            await QueryAsync("UPDATE chatexport_users SET status = 1 WHERE userid = @id", first.UserId);
             StartupCheckResult blocked = await StartAsync();
 
             Assert.False(blocked.AllowStartup);
             Assert.Equal(StartupBlockReason.UnsupportedVersion, blocked.BlockReason);
-            Assert.Equal(1, Convert.ToInt32(await QueryAsync("SELECT COUNT(*) FROM chatexport_sessions WHERE userid = @userid", first.UserId)));
+            Assert.Equal(1, Convert.ToInt32(await QueryAsync("SELECT COUNT(*) FROM chatexport_sessions WHERE userid = @id", first.UserId)));
         }
 
         [Fact]
@@ -101,7 +101,7 @@ namespace sytevik.Tests
             if (PastExpiryDate)
                 return;
 
-            await QueryAsync("UPDATE chatexport_users SET trial_start_at = NOW() - INTERVAL 31 DAY WHERE userid = @userid", first.UserId);
+            await QueryAsync("UPDATE chatexport_users SET trial_start_at = NOW() - INTERVAL 31 DAY WHERE userid = @id", first.UserId);
             StartupCheckResult expired = await StartAsync();
 
             Assert.False(expired.AllowStartup);
@@ -144,16 +144,7 @@ namespace sytevik.Tests
             await tracker.RegisterViewedSourceAsync("/tmp/export-b.zip");
             await tracker.RegisterViewedSourceAsync("/tmp/EXPORT-A");
 
-            object? fileViews;
-            using (var connection = new MySqlConnection(_connectionString))
-            {
-                await connection.OpenAsync();
-                using (var command = new MySqlCommand("SELECT fileviews FROM chatexport_sessions WHERE sessionid = @sessionid", connection))
-                {
-                    command.Parameters.AddWithValue("@sessionid", start.SessionId);
-                    fileViews = await command.ExecuteScalarAsync();
-                }
-            }
+            object? fileViews = await QueryAsync("SELECT fileviews FROM chatexport_sessions WHERE sessionid = @id", start.SessionId);
 
             Assert.Equal(2, Convert.ToInt32(fileViews));
         }

@@ -47,10 +47,7 @@ namespace sytevik
             }
 
             // Only the English table is used as the second step. A key present only in some other
-            // language is never used for a third language. The three
-            // "msg.loading.rebuildAfterResize", "msg.loading.measureMessagesShort" and
-            // "msg.resizeRebuildFailed" entries appear only in the Dutch table. In every other
-            // language they therefore come back as the raw key from the step below.
+            // language is never used for a third language.
             if (_translations.TryGetValue(AppLanguage.English, out var englishTexts) &&
                 englishTexts.TryGetValue(key, out var english))
             {
@@ -237,6 +234,9 @@ namespace sytevik
                         ["msg.loading.buildSearchResults"] = "Building search results...",
                         ["msg.loading.renderView"] = "Rendering view...",
                         ["msg.loading.measureMessages"] = "Measuring messages... {0} / {1}",
+                        ["msg.loading.rebuildAfterResize"] = "Window resized, rebuilding the view...",
+                        ["msg.loading.measureMessagesShort"] = "Measuring messages again...",
+                        ["msg.resizeRebuildFailed"] = "Rebuilding after resizing the window failed.",
 
                         ["blocking.trialExpired.windowTitle"] = "Trial license expired",
                         ["blocking.trialExpired.title"] = "Trial license expired",
@@ -350,6 +350,9 @@ namespace sytevik
                         ["msg.loading.buildSearchResults"] = "Suchergebnisse werden erstellt...",
                         ["msg.loading.renderView"] = "Ansicht wird gerendert...",
                         ["msg.loading.measureMessages"] = "Nachrichten werden gemessen... {0} / {1}",
+                        ["msg.loading.rebuildAfterResize"] = "Fenster geändert, Ansicht wird neu aufgebaut...",
+                        ["msg.loading.measureMessagesShort"] = "Nachrichten werden neu gemessen...",
+                        ["msg.resizeRebuildFailed"] = "Neuaufbau nach Ändern der Fenstergröße fehlgeschlagen.",
 
                         ["blocking.trialExpired.windowTitle"] = "Testlizenz abgelaufen",
                         ["blocking.trialExpired.title"] = "Testlizenz abgelaufen",
@@ -463,6 +466,9 @@ namespace sytevik
                         ["msg.loading.buildSearchResults"] = "Création des résultats de recherche...",
                         ["msg.loading.renderView"] = "Rendu de l'affichage...",
                         ["msg.loading.measureMessages"] = "Mesure des messages... {0} / {1}",
+                        ["msg.loading.rebuildAfterResize"] = "Fenêtre redimensionnée, reconstruction de l'affichage...",
+                        ["msg.loading.measureMessagesShort"] = "Nouvelle mesure des messages...",
+                        ["msg.resizeRebuildFailed"] = "La reconstruction après le redimensionnement de la fenêtre a échoué.",
 
                         ["blocking.trialExpired.windowTitle"] = "Licence d’essai expirée",
                         ["blocking.trialExpired.title"] = "Licence d’essai expirée",
@@ -576,6 +582,9 @@ namespace sytevik
                         ["msg.loading.buildSearchResults"] = "Creazione dei risultati di ricerca...",
                         ["msg.loading.renderView"] = "Rendering della visualizzazione...",
                         ["msg.loading.measureMessages"] = "Misurazione dei messaggi... {0} / {1}",
+                        ["msg.loading.rebuildAfterResize"] = "Finestra ridimensionata, ricostruzione della visualizzazione...",
+                        ["msg.loading.measureMessagesShort"] = "Nuova misurazione dei messaggi...",
+                        ["msg.resizeRebuildFailed"] = "Ricostruzione dopo il ridimensionamento della finestra non riuscita.",
 
                         ["blocking.trialExpired.windowTitle"] = "Licenza di prova scaduta",
                         ["blocking.trialExpired.title"] = "Licenza di prova scaduta",
@@ -805,6 +814,9 @@ namespace sytevik
                         ["msg.loading.buildSearchResults"] = "A criar resultados da pesquisa...",
                         ["msg.loading.renderView"] = "A renderizar visualização...",
                         ["msg.loading.measureMessages"] = "A medir mensagens... {0} / {1}",
+                        ["msg.loading.rebuildAfterResize"] = "Janela redimensionada, a reconstruir a visualização...",
+                        ["msg.loading.measureMessagesShort"] = "A medir mensagens novamente...",
+                        ["msg.resizeRebuildFailed"] = "A reconstrução após redimensionar a janela falhou.",
 
                         ["blocking.trialExpired.windowTitle"] = "Licença de teste expirada",
                         ["blocking.trialExpired.title"] = "Licença de teste expirada",
@@ -918,6 +930,9 @@ namespace sytevik
                         ["msg.loading.buildSearchResults"] = "Creando resultados de búsqueda...",
                         ["msg.loading.renderView"] = "Renderizando vista...",
                         ["msg.loading.measureMessages"] = "Midiendo mensajes... {0} / {1}",
+                        ["msg.loading.rebuildAfterResize"] = "Ventana redimensionada, reconstruyendo la vista...",
+                        ["msg.loading.measureMessagesShort"] = "Midiendo mensajes de nuevo...",
+                        ["msg.resizeRebuildFailed"] = "La reconstrucción tras redimensionar la ventana ha fallado.",
 
                         ["blocking.trialExpired.windowTitle"] = "Licencia de prueba caducada",
                         ["blocking.trialExpired.title"] = "Licencia de prueba caducada",

@@ -253,7 +253,7 @@ private ViewMode _viewMode = ViewMode.Normal;
 
             try
             {
-                ShowLoading("Venster aangepast - berichten opnieuw meten en pagina's opnieuw opbouwen...");
+                ShowLoading(LocalizationManager.T("msg.loading.rebuildAfterResize"));
 
                 int oldPage = _currentPage;
 
@@ -281,7 +281,7 @@ private ViewMode _viewMode = ViewMode.Normal;
             catch (Exception ex)
             {
                 MessageBox.Show(
-                    "Opnieuw opbouwen na vensteraanpassing is mislukt." + Environment.NewLine + ex.Message,
+                    LocalizationManager.T("msg.resizeRebuildFailed") + Environment.NewLine + ex.Message,
                     "sytevik",
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Error);
@@ -1258,7 +1258,7 @@ private bool IsGoodMeasurementSplitChar(char c)
 
                 string ext = Path.GetExtension(filePath).ToLowerInvariant();
 
-                if (ext == ".jpg" || ext == ".jpeg" || ext == ".png" || ext == ".bmp" || ext == ".gif" || ext == ".webp")
+                if (ext == ".jpg" || ext == ".jpeg" || ext == ".png" || ext == ".bmp" || ext == ".gif")
                 {
                     using var img = Image.FromFile(filePath);
                     Clipboard.SetImage(new Bitmap(img));
@@ -2048,8 +2048,8 @@ private async Task LoadArchiveFromPreparedFolderAsync(string folder, string sour
 
         private async Task RebuildLayoutsAsync(string loadingText)
         {
-            if (_isRebuildingLayout)
-                return;
+            while (_isRebuildingLayout)
+                await Task.Delay(50);
 
             _isRebuildingLayout = true;
 
@@ -2524,13 +2524,14 @@ _messageItems = BuildSplitAwareMessageItems(_filteredMessages, measuredHeights, 
             return IsAudioExtension(ext);
         }
 
-        private void OpenMessageFromMedia(string messageId)
+        private async void OpenMessageFromMedia(string messageId)
         {
             if (string.IsNullOrWhiteSpace(messageId))
                 return;
 
             _currentFilter = MediaFilter.All;
             ApplyCurrentFilter();
+            await RebuildLayoutsAsync(LocalizationManager.T("msg.loading.buildLayout"));
             UpdateStatusLabel();
             UpdateSearchHitsLabel();
 

@@ -34,8 +34,8 @@ namespace sytevik.Tests
             WithLanguage(AppLanguage.German, () =>
             {
                 Assert.Equal("Testlizenz ({0} Tage)", LocalizationManager.T("label.trialStatus"));
-                // Only the Dutch table holds this key, so German falls past English to the key.
-                Assert.Equal("msg.resizeRebuildFailed", LocalizationManager.T("msg.resizeRebuildFailed"));
+                // No table holds this key, so German falls past English to the key.
+                Assert.Equal("msg.noSuchKey", LocalizationManager.T("msg.noSuchKey"));
                 Assert.Equal("", LocalizationManager.T("  "));
             });
 

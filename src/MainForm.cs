@@ -1961,6 +1961,7 @@ html, body {
             {
                 _filteredMessages = _messages
                     .OrderBy(m => m.Timestamp ?? DateTime.MinValue)
+                    .ThenBy(m => (m.MessageId ?? "").Length)
                     .ThenBy(m => m.MessageId ?? "")
                     .ToList();
             }
@@ -2147,7 +2148,7 @@ _messageItems = BuildSplitAwareMessageItems(_filteredMessages, measuredHeights, 
             if (_searchResultPages.Count > 0)
             {
                 int currentIndex = _searchResultPages.IndexOf(_currentPage);
-                _currentSearchResultIndex = currentIndex >= 0 ? currentIndex : 0;
+                _currentSearchResultIndex = currentIndex >= 0 ? currentIndex : -1;
             }
 
             UpdateSearchHitsLabel();
@@ -2533,7 +2534,7 @@ _messageItems = BuildSplitAwareMessageItems(_filteredMessages, measuredHeights, 
             ApplyCurrentFilter();
             await RebuildLayoutsAsync(LocalizationManager.T("msg.loading.buildLayout"));
             UpdateStatusLabel();
-            UpdateSearchHitsLabel();
+            BuildSearchResults();
 
             for (int i = 0; i < _messageLayout.Pages.Count; i++)
             {

@@ -49,7 +49,10 @@ namespace sytevik.Tests
             return Eventually(() => !(bool)Field(form, "_isRebuildingLayout") && !(bool)Field(form, "_isLoadingArchive"), "layout rebuilt");
         }
 
-        private static string WriteExport(string sender, string day, Color color)
+        /// <summary>
+        /// Writes an Android export: the texts in one minute, then a photo in the next.
+        /// </summary>
+        private static string WriteExport(string sender, string day, Color color, params string[] texts)
         {
             string folder = Path.Combine(Path.GetTempPath(), "sytevik-export-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
@@ -60,10 +63,26 @@ namespace sytevik.Tests
                     g.Clear(color);
                 bitmap.Save(Path.Combine(folder, photo), ImageFormat.Jpeg);
             }
-            File.WriteAllText(Path.Combine(folder, "_chat.txt"),
-                day.Substring(2) + "-" + day.Substring(0, 2) + "-2024 09:00 - " + sender + ": Hallo" + Environment.NewLine +
-                day.Substring(2) + "-" + day.Substring(0, 2) + "-2024 09:01 - " + sender + ": " + photo + " (file attached)" + Environment.NewLine);
+            string date = day.Substring(2) + "-" + day.Substring(0, 2) + "-2024 ";
+            File.WriteAllLines(Path.Combine(folder, "_chat.txt"),
+                texts.Select(text => date + "09:00 - " + sender + ": " + text)
+                    .Concat(new[] { date + "09:01 - " + sender + ": " + photo + " (file attached)" }));
             return folder;
+        }
+
+        private sealed class FormContext : SynchronizationContext
+        {
+            private readonly Control _form;
+
+            public FormContext(Control form)
+            {
+                _form = form;
+            }
+
+            public override void Post(SendOrPostCallback d, object? state)
+            {
+                _form.BeginInvoke(d, state);
+            }
         }
 
         private static void RunShown(Func<MainForm, Task> scenario)
@@ -73,6 +92,11 @@ namespace sytevik.Tests
             {
                 using (var form = new MainForm())
                 {
+                    // Mono's WindowsFormsSynchronizationContext posts through one control for the
+                    // whole process, made on the first thread that used Windows Forms; this
+                    // thread's awaits come back here through the form instead.
+                    _ = form.Handle;
+                    SynchronizationContext.SetSynchronizationContext(new FormContext(form));
                     form.Shown += async (s, e) =>
                     {
                         try
@@ -108,8 +132,8 @@ namespace sytevik.Tests
                 return;
 
             TestEnvironment.DataHome();
-            string first = WriteExport("Anna", "0312", Color.Red);
-            string second = WriteExport("Carla", "0401", Color.Blue);
+            string first = WriteExport("Anna", "0312", Color.Red, "Hallo");
+            string second = WriteExport("Carla", "0401", Color.Blue, "Hallo");
 
             RunShown(async form =>
             {
@@ -119,6 +143,7 @@ namespace sytevik.Tests
 
                 // Loaded while Photos is shown: the chat layout is only built on the way back.
                 await (Task)Call(form, "LoadArchiveFromFolderAsync", second);
+                ((TextBox)Field(form, "txtSearch")).Text = "hallo";
                 var messages = (System.Collections.Generic.List<ChatMessage>)Field(form, "_messages");
                 var tile = ((System.Collections.Generic.List<ChatMedia>)Field(form, "_filteredMediaItems")).Single();
                 ChatMessage expected = messages.Single(m => m.MessageId == tile.MessageId);
@@ -131,6 +156,7 @@ namespace sytevik.Tests
                     return !(bool)Field(form, "_isRebuildingLayout") && layout.Pages.Count >= page &&
                         layout.Pages[page - 1].AllItems.Any(item => ReferenceEquals(item.SourceMessage, expected));
                 }, "the tile's own message on the shown chat page");
+                Assert.Single((System.Collections.Generic.List<int>)Field(form, "_searchResultPages"));
 
                 // Videos chosen while All is still measuring gets a layout of its own (none here).
                 ((Button)Field(form, "btnFilterAll")).PerformClick();
@@ -138,6 +164,32 @@ namespace sytevik.Tests
                 await Eventually(() => !(bool)Field(form, "_isRebuildingLayout") &&
                     ((PageLayoutEngine.LayoutResult)Field(form, "_mediaLayout")).Pages.Sum(p => p.AllItems.Count) == 0,
                     "an empty Videos layout");
+            });
+        }
+
+        [Fact]
+        public void MessagesOfOneMinuteKeepFileOrderAndNextGoesToTheFirstHitPage()
+        {
+            if (PastExpiryDate)
+                return;
+
+            TestEnvironment.DataHome();
+            string export = WriteExport("Anna", "0312", Color.Red,
+                Enumerable.Range(1, 120).Select(i => (i <= 60 ? "Hallo " : "zoekwoord ") + i).ToArray());
+
+            RunShown(async form =>
+            {
+                await (Task)Call(form, "LoadArchiveFromFolderAsync", export);
+                var messages = (System.Collections.Generic.List<ChatMessage>)Field(form, "_messages");
+                var shown = (System.Collections.Generic.List<ChatMessage>)Field(form, "_filteredMessages");
+                Assert.Equal(messages.Select(m => m.Text), shown.Select(m => m.Text));
+
+                ((TextBox)Field(form, "txtSearch")).Text = "zoekwoord";
+                var hits = (System.Collections.Generic.List<int>)Field(form, "_searchResultPages");
+                Assert.True(hits.Count >= 2 && !hits.Contains(1), "hits on later pages only: " + string.Join(",", hits));
+
+                ((Button)Field(form, "btnSearchNext")).PerformClick();
+                Assert.Equal(hits[0], (int)Field(form, "_currentPage"));
             });
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -21,8 +22,6 @@ namespace sytevik.Tests
     /// </summary>
     public class MainFormTests
     {
-        private static readonly bool PastExpiryDate = DateTime.Now.Date > new DateTime(2026, 12, 15);
-
         private static object Field(MainForm form, string name)
         {
             return typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
@@ -54,7 +53,7 @@ namespace sytevik.Tests
         /// </summary>
         private static string WriteExport(string sender, string day, Color color, params string[] texts)
         {
-            string folder = Path.Combine(Path.GetTempPath(), "sytevik-export-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(TestEnvironment.DataHome(), "export-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             string photo = "IMG-2024" + day + "-WA0001.jpg";
             using (var bitmap = new Bitmap(120, 90))
@@ -128,10 +127,9 @@ namespace sytevik.Tests
         [Fact]
         public void TileOfNewArchiveOpensItsMessageAndFilterChosenDuringMeasuringGetsItsOwnLayout()
         {
-            if (PastExpiryDate)
+            if (TestEnvironment.PastExpiryDate)
                 return;
 
-            TestEnvironment.DataHome();
             string first = WriteExport("Anna", "0312", Color.Red, "Hallo");
             string second = WriteExport("Carla", "0401", Color.Blue, "Hallo");
 
@@ -144,8 +142,8 @@ namespace sytevik.Tests
                 // Loaded while Photos is shown: the chat layout is only built on the way back.
                 await (Task)Call(form, "LoadArchiveFromFolderAsync", second);
                 ((TextBox)Field(form, "txtSearch")).Text = "hallo";
-                var messages = (System.Collections.Generic.List<ChatMessage>)Field(form, "_messages");
-                var tile = ((System.Collections.Generic.List<ChatMedia>)Field(form, "_filteredMediaItems")).Single();
+                var messages = (List<ChatMessage>)Field(form, "_messages");
+                var tile = ((List<ChatMedia>)Field(form, "_filteredMediaItems")).Single();
                 ChatMessage expected = messages.Single(m => m.MessageId == tile.MessageId);
 
                 Call(form, "OpenMessageFromMedia", tile.MessageId);
@@ -156,7 +154,7 @@ namespace sytevik.Tests
                     return !(bool)Field(form, "_isRebuildingLayout") && layout.Pages.Count >= page &&
                         layout.Pages[page - 1].AllItems.Any(item => ReferenceEquals(item.SourceMessage, expected));
                 }, "the tile's own message on the shown chat page");
-                Assert.Single((System.Collections.Generic.List<int>)Field(form, "_searchResultPages"));
+                Assert.Single((List<int>)Field(form, "_searchResultPages"));
 
                 // Videos chosen while All is still measuring gets a layout of its own (none here).
                 ((Button)Field(form, "btnFilterAll")).PerformClick();
@@ -170,22 +168,21 @@ namespace sytevik.Tests
         [Fact]
         public void MessagesOfOneMinuteKeepFileOrderAndNextGoesToTheFirstHitPage()
         {
-            if (PastExpiryDate)
+            if (TestEnvironment.PastExpiryDate)
                 return;
 
-            TestEnvironment.DataHome();
             string export = WriteExport("Anna", "0312", Color.Red,
                 Enumerable.Range(1, 120).Select(i => (i <= 60 ? "Hallo " : "zoekwoord ") + i).ToArray());
 
             RunShown(async form =>
             {
                 await (Task)Call(form, "LoadArchiveFromFolderAsync", export);
-                var messages = (System.Collections.Generic.List<ChatMessage>)Field(form, "_messages");
-                var shown = (System.Collections.Generic.List<ChatMessage>)Field(form, "_filteredMessages");
+                var messages = (List<ChatMessage>)Field(form, "_messages");
+                var shown = (List<ChatMessage>)Field(form, "_filteredMessages");
                 Assert.Equal(messages.Select(m => m.Text), shown.Select(m => m.Text));
 
                 ((TextBox)Field(form, "txtSearch")).Text = "zoekwoord";
-                var hits = (System.Collections.Generic.List<int>)Field(form, "_searchResultPages");
+                var hits = (List<int>)Field(form, "_searchResultPages");
                 Assert.True(hits.Count >= 2 && !hits.Contains(1), "hits on later pages only: " + string.Join(",", hits));
 
                 ((Button)Field(form, "btnSearchNext")).PerformClick();

@@ -12,8 +12,6 @@ namespace sytevik.Tests
     /// </summary>
     public class StartupTrackingServiceTests
     {
-        private static readonly bool PastExpiryDate = DateTime.Now.Date > new DateTime(2026, 12, 15);
-
         private readonly string _connectionString =
             ConnectionStringProtector.Decrypt(Properties.Resources.StartupTrackingConnectionStringEncrypted);
 
@@ -59,7 +57,7 @@ namespace sytevik.Tests
         {
             StartupCheckResult first = await StartAsync();
 
-            if (PastExpiryDate)
+            if (TestEnvironment.PastExpiryDate)
             {
                 Assert.False(first.AllowStartup);
                 Assert.Equal(StartupBlockReason.UnsupportedVersion, first.BlockReason);
@@ -83,7 +81,7 @@ namespace sytevik.Tests
         public async Task StatusOneBlocksAsUnsupportedVersionWithoutNewSession()
         {
             StartupCheckResult first = await StartAsync();
-            if (PastExpiryDate)
+            if (TestEnvironment.PastExpiryDate)
                 return;
 
             await QueryAsync("UPDATE chatexport_users SET status = 1 WHERE userid = @id", first.UserId);
@@ -98,7 +96,7 @@ namespace sytevik.Tests
         public async Task TrialStartOver30DaysBackBlocksAsTrialExpired()
         {
             StartupCheckResult first = await StartAsync();
-            if (PastExpiryDate)
+            if (TestEnvironment.PastExpiryDate)
                 return;
 
             await QueryAsync("UPDATE chatexport_users SET trial_start_at = NOW() - INTERVAL 31 DAY WHERE userid = @id", first.UserId);
@@ -114,7 +112,7 @@ namespace sytevik.Tests
         {
             StartupCheckResult result = await StartAsync("Server=localhost;Port=1;Database=sytevik;User ID=nobody;Connection Timeout=3;");
 
-            if (PastExpiryDate)
+            if (TestEnvironment.PastExpiryDate)
             {
                 Assert.Equal(StartupBlockReason.UnsupportedVersion, result.BlockReason);
                 return;
@@ -134,7 +132,7 @@ namespace sytevik.Tests
         public async Task SessionViewTrackerCountsDistinctSourcesIgnoringCase()
         {
             StartupCheckResult start = await StartAsync();
-            if (PastExpiryDate)
+            if (TestEnvironment.PastExpiryDate)
                 return;
 
             var service = new StartupTrackingService(_connectionString, new InstallationIdentityService());

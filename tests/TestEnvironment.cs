@@ -12,6 +12,11 @@ namespace sytevik.Tests
         private static readonly Lazy<string> _dataHome = new Lazy<string>(CreateDataHome);
 
         /// <summary>
+        /// Past the program's hard expiry date every start is refused, so the jobs behind it can't run.
+        /// </summary>
+        public static readonly bool PastExpiryDate = DateTime.Now.Date > new DateTime(2026, 12, 15);
+
+        /// <summary>
         /// Creates one fresh temp folder per process, points XDG_DATA_HOME at it and returns it. The
         /// folder is removed when the process exits.
         /// </summary>

@@ -676,12 +676,12 @@ private async Task ChangeViewModeAsync(int direction)
 
             const int gap = 18;
             const int horizontalPadding = 28;
-            const int widthPadding = 210;
+            const int minColumnWidth = 210;
             const int maxColumns = 12;
 
             double availableWidth = pageWidth;
             int providedColumns =
-                (int)Math.Floor((availableWidth - horizontalPadding + gap) / (widthPadding + gap));
+                (int)Math.Floor((availableWidth - horizontalPadding + gap) / (minColumnWidth + gap));
 
             if (providedColumns < 1)
                 providedColumns = 1;
@@ -702,8 +702,8 @@ private async Task ChangeViewModeAsync(int direction)
 
             int columnWidth = (availableColumnWidth - gaps) / providedColumns;
 
-            if (columnWidth < widthPadding)
-                columnWidth = widthPadding;
+            if (columnWidth < minColumnWidth)
+                columnWidth = minColumnWidth;
 
             UpdateLoading(string.Format(LocalizationManager.T("msg.loading.measureMessages"), 0, messages.Count));
             const int batchSize = 200;

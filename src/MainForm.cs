@@ -2692,14 +2692,14 @@ _messageItems = BuildSplitAwareMessageItems(_filteredMessages, measuredHeights, 
             UpdatePagingControls(GetTotalPages(), 1);
         }
 
-        private void UpdatePagingControls(int itemCount)
+        private void UpdatePagingControls(int pageCount)
         {
-            UpdatePagingControls(itemCount, 1);
+            UpdatePagingControls(pageCount, 1);
         }
 
-        private void UpdatePagingControls(int itemCount, int pageSize)
+        private void UpdatePagingControls(int pageCount, int pageSize)
         {
-            int totalPages = itemCount <= 0 ? 1 : itemCount;
+            int totalPages = pageCount <= 0 ? 1 : pageCount;
 
             if (_currentPage < 1) _currentPage = 1;
             if (_currentPage > totalPages) _currentPage = totalPages;

@@ -875,7 +875,7 @@ private bool IsGoodMeasurementSplitChar(char c)
             if (messages == null || messages.Count == 0)
                 return result;
 
-            int readingHeight = Math.Max(220, viewportHeight - 48 - 42 - 30);
+            int readingHeight = Math.Max(PageLayoutEngine.MinColumnHeight, viewportHeight - PageLayoutEngine.ReservedHeight);
             foreach (var message in messages)
             {
                 string segmentId = string.IsNullOrWhiteSpace(message.MessageId)

@@ -2147,8 +2147,7 @@ _messageItems = BuildSplitAwareMessageItems(_filteredMessages, measuredHeights, 
 
             if (_searchResultPages.Count > 0)
             {
-                int currentIndex = _searchResultPages.IndexOf(_currentPage);
-                _currentSearchResultIndex = currentIndex >= 0 ? currentIndex : -1;
+                _currentSearchResultIndex = _searchResultPages.IndexOf(_currentPage);
             }
 
             UpdateSearchHitsLabel();
